@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Chat360Client.MvcApplication" Language="C#" %>
