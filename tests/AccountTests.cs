@@ -1,3 +1,5 @@
+using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -50,6 +52,100 @@ namespace Chat360Client.Tests
             Assert.Equal("/", SiteClient.PathOf(index));
             Assert.Contains("Sign in or sign up", SiteClient.Text(index));
             Assert.Equal("/Account/SignInSignUp", SiteClient.PathOf(site.Get("Home/Home")));
+        }
+
+        [Fact]
+        public void ChangePasswordLetsTheUserSignInWithTheNewPasswordOnly()
+        {
+            var site = new SiteClient();
+            var username = site.SignUpAndSignIn("old");
+            var page = site.Post("Account/ChangePassword", "oldPassword", "old", "newPassword", "new", "confirmPassword", "new");
+            Assert.Contains("Your password was changed.", SiteClient.Text(page));
+
+            Assert.Equal("/Home/Home", SiteClient.PathOf(new SiteClient().SignIn(username, "new")));
+            Assert.Equal("/Account/ProcessSignIn", SiteClient.PathOf(new SiteClient().SignIn(username, "old")));
+        }
+
+        [Fact]
+        public void ChangePasswordRefusesAWrongOldPasswordAMismatchAndAnEmptyField()
+        {
+            var site = new SiteClient();
+            var username = site.SignUpAndSignIn("old");
+            Assert.Contains("Wrong Password", SiteClient.Text(
+                site.Post("Account/ChangePassword", "oldPassword", "bad", "newPassword", "new", "confirmPassword", "new")));
+            Assert.Contains("Confirm Password must match the new password", SiteClient.Text(
+                site.Post("Account/ChangePassword", "oldPassword", "old", "newPassword", "new", "confirmPassword", "other")));
+            Assert.Contains("New Password is required", SiteClient.Text(
+                site.Post("Account/ChangePassword", "oldPassword", "old", "newPassword", "", "confirmPassword", "")));
+
+            Assert.Equal("/Home/Home", SiteClient.PathOf(new SiteClient().SignIn(username, "old")));
+        }
+
+        static HttpResponseMessage SaveProfile(SiteClient site, string firstName, byte[] photo)
+        {
+            var form = new MultipartFormDataContent();
+            form.Add(new StringContent(firstName), "firstName");
+            form.Add(new StringContent("Smith"), "lastName");
+            form.Add(new StringContent("About"), "aboutMe");
+            if (photo != null)
+                form.Add(new ByteArrayContent(photo), "file", "me.png");
+            return site.Post("Account/EditProfile", form);
+        }
+
+        static string PhotoUrl(HttpResponseMessage page)
+        {
+            return Regex.Match(SiteClient.Text(page), "<img id=\"photo\" src=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        [Fact]
+        public void EditProfileServesTheUploadedPhotoAndKeepsItOnALaterSave()
+        {
+            var site = new SiteClient();
+            var username = site.SignUpAndSignIn();
+            var page = SaveProfile(site, "Alice", Encoding.ASCII.GetBytes("photo of " + username));
+            Assert.Contains("Your profile was saved.", SiteClient.Text(page));
+            var url = PhotoUrl(page);
+            Assert.Equal("/Uploads/Photo/" + username + "/profile.png", url);
+            Assert.Equal("photo of " + username, SiteClient.Text(site.Get(url)));
+
+            page = SaveProfile(site, "Alicia", null);
+            Assert.Contains("Your profile was saved.", SiteClient.Text(page));
+            Assert.Equal(url, PhotoUrl(site.Get("Account/EditProfile")));
+        }
+
+        [Fact]
+        public void EditProfileRefusesAShortFirstNameAndSavesNothing()
+        {
+            var site = new SiteClient();
+            site.SignUpAndSignIn();
+            var page = SiteClient.Text(SaveProfile(site, "Al", null));
+            Assert.Contains("First Name should be atleast 3 characters long", page);
+            Assert.Contains("Your profile could not be saved.", page);
+            Assert.Contains("id=\"lastName\" name=\"lastName\" type=\"text\" value=\"\"", SiteClient.Text(site.Get("Account/EditProfile")));
+        }
+
+        [Fact]
+        public void ValidateUsernameAnswersWhetherTheUserExists()
+        {
+            var username = new SiteClient().SignUpAndSignIn();
+            var site = new SiteClient();
+            Assert.Equal("true", SiteClient.Text(site.Post("Account/ValidateUsername", "username", username)));
+            Assert.Equal("false", SiteClient.Text(site.Post("Account/ValidateUsername", "username", SiteClient.NewUsername())));
+        }
+
+        [Fact]
+        public void ApiKeyIsFoundBothWaysAndSetUserApiKeyReplacesIt()
+        {
+            var site = new SiteClient();
+            var username = site.SignUpAndSignIn();
+            var key = Regex.Match(SiteClient.Text(site.Get("Account/GetUserApiKey?username=" + username)), "\"apikey\":\"([^\"]+)\"").Groups[1].Value;
+            Assert.Contains(key, SiteClient.Text(site.Get("Home/Home")));
+            Assert.Equal("{\"status\":200,\"apikey\":\"" + username + "\"}", SiteClient.Text(site.Get("Account/GetUserFromApiKey?apikey=" + key)));
+
+            var newKey = SiteClient.NewUsername();
+            Assert.Equal("{\"status\":200}", SiteClient.Text(site.Post("Account/SetUserApiKey", "apikey", newKey)));
+            Assert.Equal("{\"status\":200,\"apikey\":\"" + username + "\"}", SiteClient.Text(site.Get("Account/GetUserFromApiKey?apikey=" + newKey)));
+            Assert.Equal("{\"status\":404,\"apikey\":\"\"}", SiteClient.Text(site.Get("Account/GetUserFromApiKey?apikey=" + key)));
         }
     }
 }

@@ -28,7 +28,12 @@ namespace Chat360Client.Tests
             var pairs = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < fields.Length; i += 2)
                 pairs.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return client.PostAsync(path, new FormUrlEncodedContent(pairs)).Result;
+            return Post(path, new FormUrlEncodedContent(pairs));
+        }
+
+        public HttpResponseMessage Post(string path, HttpContent content)
+        {
+            return client.PostAsync(path, content).Result;
         }
 
         public static string Text(HttpResponseMessage response)

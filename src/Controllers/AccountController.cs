@@ -189,6 +189,7 @@ namespace Chat360Client.Controllers
             var user = userHandler.GetUserByName(CurrentUser);
 
             model.username = user.username;
+            model.imageUrl = user.image;
 
             if (ModelState.IsValid)
             {
