@@ -11,7 +11,13 @@ namespace Chat360Client.Tests
     public class SiteClient
     {
         static readonly Uri Root = new Uri(Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080/");
-        readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = Root };
+        readonly HttpClient client;
+
+        public SiteClient(bool followRedirects = true)
+        {
+            var handler = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = followRedirects };
+            client = new HttpClient(handler) { BaseAddress = Root };
+        }
 
         public static string NewUsername()
         {
@@ -34,6 +40,11 @@ namespace Chat360Client.Tests
         public HttpResponseMessage Post(string path, HttpContent content)
         {
             return client.PostAsync(path, content).Result;
+        }
+
+        public HttpResponseMessage Delete(string path)
+        {
+            return client.DeleteAsync(path).Result;
         }
 
         public static string Text(HttpResponseMessage response)
