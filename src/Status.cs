@@ -32,6 +32,7 @@ namespace Chat360Client
         public const int PendingRequestAlreadyExists = (int)DatabaseOperationStatus.RecordAlreadyExists;
         public const int ContactAlreadyAdded = 3;
         public const int RequestWasAlreadySentByReciever = 4;
+        public const int RequestCouldNotBeSaved = 5;
     }
 
     /// <summary>

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -12,10 +15,13 @@ namespace Chat360Client.Tests
         {
             var site = new SiteClient();
             var username = SiteClient.NewUsername();
-            var signUp = site.Post("Account/ProcessSignUp", "username", username, "password", "secret");
+            var password = "secret " + username;
+            var signUp = site.Post("Account/ProcessSignUp", "username", username, "password", password);
             Assert.Equal("/Account/SignInSignUp", SiteClient.PathOf(signUp));
+            var database = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/App_Data/Database.db");
+            Assert.DoesNotContain(password, File.ReadAllText(database));
 
-            var home = site.SignIn(username, "secret");
+            var home = site.SignIn(username, password);
             Assert.Equal("/Home/Home", SiteClient.PathOf(home));
             Assert.Matches("<span id=\"apikey\">[0-9a-f-]{36}</span>", SiteClient.Text(home));
         }
@@ -81,14 +87,14 @@ namespace Chat360Client.Tests
             Assert.Equal("/Home/Home", SiteClient.PathOf(new SiteClient().SignIn(username, "old")));
         }
 
-        static HttpResponseMessage SaveProfile(SiteClient site, string firstName, byte[] photo)
+        static HttpResponseMessage SaveProfile(SiteClient site, string firstName, byte[] photo, string fileName = "me.png")
         {
             var form = new MultipartFormDataContent();
             form.Add(new StringContent(firstName), "firstName");
             form.Add(new StringContent("Smith"), "lastName");
             form.Add(new StringContent("About"), "aboutMe");
             if (photo != null)
-                form.Add(new ByteArrayContent(photo), "file", "me.png");
+                form.Add(new ByteArrayContent(photo), "file", fileName);
             return site.Post("Account/EditProfile", form);
         }
 
@@ -114,14 +120,18 @@ namespace Chat360Client.Tests
         }
 
         [Fact]
-        public void EditProfileRefusesAShortFirstNameAndSavesNothing()
+        public void EditProfileRefusesAShortFirstNameOrAPhotoThatIsNoImageAndSavesNothing()
         {
             var site = new SiteClient();
-            site.SignUpAndSignIn();
+            var username = site.SignUpAndSignIn();
             var page = SiteClient.Text(SaveProfile(site, "Al", null));
             Assert.Contains("First Name should be atleast 3 characters long", page);
             Assert.Contains("Your profile could not be saved.", page);
             Assert.Contains("id=\"lastName\" name=\"lastName\" type=\"text\" value=\"\"", SiteClient.Text(site.Get("Account/EditProfile")));
+
+            page = SiteClient.Text(SaveProfile(site, "Alice", Encoding.ASCII.GetBytes("notes"), "notes.txt"));
+            Assert.Contains("Photo must be a .png, .jpg, .jpeg, .gif or .bmp file", page);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("Uploads/Photo/" + username + "/profile.txt").StatusCode);
         }
 
         [Fact]
@@ -140,6 +150,7 @@ namespace Chat360Client.Tests
             var username = site.SignUpAndSignIn();
             var key = Regex.Match(SiteClient.Text(site.Get("Account/GetUserApiKey?username=" + username)), "\"apikey\":\"([^\"]+)\"").Groups[1].Value;
             Assert.Contains(key, SiteClient.Text(site.Get("Home/Home")));
+            Assert.Equal("{\"status\":404,\"apikey\":\"\"}", SiteClient.Text(new SiteClient().Get("Account/GetUserApiKey?username=" + username)));
             Assert.Equal("{\"status\":200,\"apikey\":\"" + username + "\"}", SiteClient.Text(site.Get("Account/GetUserFromApiKey?apikey=" + key)));
 
             var newKey = SiteClient.NewUsername();

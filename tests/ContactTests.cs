@@ -32,6 +32,7 @@ namespace Chat360Client.Tests
             Assert.Equal("[]", SiteClient.Text(alice.Post("User/SearchUsers", "key", a)));
             var found = alice.Post("User/SearchUsers", "key", b);
             Assert.Contains("\"username\":\"" + b + "\"", SiteClient.Text(found));
+            Assert.Contains("\"apikey\":null", SiteClient.Text(found));
             Assert.Equal(ContactStatusValues.ContactNotAdded, Status(found));
 
             Assert.Equal(RequestStatusValues.RequestSentSuccessfully, Status(alice.Post("User/AddContact", "username", b)));

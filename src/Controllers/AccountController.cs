@@ -3,6 +3,7 @@ using Chat360Client.Models.DataBaseHandlers;
 using Chat360Client.Models.EF;
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
@@ -73,7 +74,7 @@ namespace Chat360Client.Controllers
         [HttpGet]
         public ActionResult GetUserApiKey(String username)
         {
-            if (userHandler.UserExists(username))
+            if (username == CurrentUser && userHandler.UserExists(username))
             {
                 var apikey = userHandler.GetApiKey(username);
                 return Json(new { status = HttpStatusCode.OK, apikey }, JsonRequestBehavior.AllowGet);
@@ -140,7 +141,7 @@ namespace Chat360Client.Controllers
             if (ModelState.IsValid)
             {
 
-                if (model.oldPassword != user.password)
+                if (!userHandler.UserPasswordMatch(CurrentUser, model.oldPassword))
                 {
                    
                     ViewBag.error = "Wrong Password";
@@ -190,6 +191,8 @@ namespace Chat360Client.Controllers
 
             model.username = user.username;
             model.imageUrl = user.image;
+            if (file != null && !String.IsNullOrEmpty(file.FileName) && !new[] { ".png", ".jpg", ".jpeg", ".gif", ".bmp" }.Contains(Path.GetExtension(file.FileName).ToLowerInvariant()))
+                ModelState.AddModelError("file", "Photo must be a .png, .jpg, .jpeg, .gif or .bmp file");
 
             if (ModelState.IsValid)
             {

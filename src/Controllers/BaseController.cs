@@ -36,7 +36,7 @@ namespace Chat360Client.Controllers
             {
                 if (HttpContext.Application["OnlineUsers"] == null)
                 {
-                    HttpContext.Application["OnlineUsers"] = new Hashtable();
+                    HttpContext.Application["OnlineUsers"] = Hashtable.Synchronized(new Hashtable());
 
                 }
                 return (Hashtable)HttpContext.Application["OnlineUsers"];

@@ -86,6 +86,7 @@ namespace Chat360Client.Controllers
                     var model = new SearchResultModel();
                     model.status = contactHandler.GetContactStatus(CurrentUser, user1.username);
                     model.user = Helper.convertToUserModel(user1);
+                    model.user.apikey = null;
                     usersList.Add(model);
                 }
             }

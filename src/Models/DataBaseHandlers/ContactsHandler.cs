@@ -39,7 +39,7 @@ namespace Chat360Client.Models.DataBaseHandlers
             {
                 entities.SaveChanges();
             }
-            catch (System.Exception) { }
+            catch (System.Exception) { return RequestStatusValues.RequestCouldNotBeSaved; }
             return RequestStatusValues.RequestSentSuccessfully;
         }
 

@@ -4,6 +4,7 @@ using Chat360Client.Models.EF;
 using System.Web;
 using System;
 using System.Web.SessionState;
+using System.Security.Cryptography;
 
 namespace Chat360Client.Models.DataBaseHandlers
 {
@@ -26,14 +27,15 @@ namespace Chat360Client.Models.DataBaseHandlers
         }
 
         /// <summary>
-        /// Matches password of a given user name with the one stored in the database
+        /// Matches password of a given user name with the salted hash stored in the database
         /// </summary>
         /// <param name="username"></param>
         /// <param name="password"></param>
         /// <returns></returns>
         public bool UserPasswordMatch(string username, string password)
         {
-            if (entities.Users.FirstOrDefault(x => x.username == username && x.password == password) == null)
+            var user = entities.Users.FirstOrDefault(x => x.username == username);
+            if (user == null || HashPassword(password, user.password) != user.password)
             {
                 return false;
             }
@@ -60,7 +62,7 @@ namespace Chat360Client.Models.DataBaseHandlers
             var user = new User()
             {
                 username = loginModel.username,
-                password = loginModel.password,
+                password = HashPassword(loginModel.password),
                 created_at = System.DateTime.Now,
             };
             user.apiKey = System.Guid.NewGuid().ToString();
@@ -142,7 +144,7 @@ namespace Chat360Client.Models.DataBaseHandlers
             var res = GetUserByName(currentUser);
             if (res != null)
             {
-                res.password = newPassword;
+                res.password = HashPassword(newPassword);
                 entities.SaveChanges();
                 return true;
             }
@@ -159,5 +161,23 @@ namespace Chat360Client.Models.DataBaseHandlers
             entities.SaveChanges();
         }
 
+        /// <summary>
+        /// Hashes a password with PBKDF2 into "salt:hash" (Base64), with a new salt or the salt of a stored hash
+        /// </summary>
+        /// <param name="password"></param>
+        /// <param name="storedHash"></param>
+        /// <returns></returns>
+        private static string HashPassword(string password, string storedHash = null)
+        {
+            if (password == null)
+            {
+                return null;
+            }
+            using (var pbkdf2 = storedHash == null ? new Rfc2898DeriveBytes(password, 16, 10000, HashAlgorithmName.SHA256)
+                : new Rfc2898DeriveBytes(password, Convert.FromBase64String(storedHash.Split(':')[0]), 10000, HashAlgorithmName.SHA256))
+            {
+                return Convert.ToBase64String(pbkdf2.Salt) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+            }
+        }
     }
 }
