@@ -39,7 +39,7 @@ namespace Chat360Client.Controllers
             if (user1 == null)
                 return Json(new { status = HttpStatusCode.NotFound });
             int result = contactHandler.DeleteContact(user.Id, user1.Id);
-            if (result == 2)
+            if (result == ContactResponseValues.ContactDeletedSuccessfully)
                 return Json(new { status = HttpStatusCode.OK });
 
             return Json(new { status = HttpStatusCode.NotFound });
