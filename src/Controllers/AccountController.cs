@@ -198,7 +198,6 @@ namespace Chat360Client.Controllers
             {
                 if (file != null && !String.IsNullOrEmpty(file.FileName))
                 {
-                    var fileName = Path.GetFileName(file.FileName);
                     var photoName = "profile" + System.IO.Path.GetExtension(file.FileName);
                     var username = CurrentUser;
                     var path = System.IO.Path.Combine(Server.MapPath("~/Uploads/Photo/"), username, photoName);

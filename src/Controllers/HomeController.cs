@@ -44,14 +44,10 @@ namespace Chat360Client.Controllers
         public ActionResult GetOnlineContacts()
         {
 
-            List<Object> lst = new List<Object>();
-
-
             if (String.IsNullOrEmpty(CurrentUser) || !userHandler.UserExists(CurrentUser))
                 return Json(false);
 
-            lst = GetOnlineContactList(CurrentUser);
-            return Json(lst);
+            return Json(GetOnlineContactList(CurrentUser));
         }
 
 
