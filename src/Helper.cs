@@ -21,7 +21,7 @@ namespace Chat360Client
 
             return model;
         }
-        public static EditProfileModel coverToEditProfile(User user)
+        public static EditProfileModel convertToEditProfile(User user)
         {
 
             EditProfileModel model = new EditProfileModel();

@@ -40,7 +40,7 @@ namespace Chat360Client
     /// </summary>
     public static class RequestResponseValues
     {
-        public const int ReuqestAccepted = 1;
+        public const int RequestAccepted = 1;
         public const int ContactAlreadyAdded = 2;
         public const int NoRequestWasSent = 3;
         public const int RequestRejected = 4;

@@ -59,7 +59,7 @@ namespace Chat360Client.Tests
             alice.Post("User/AddContact", "username", b);
             Assert.Contains("'/User/AcceptRequest', '" + a + "'", ManageContacts(bob));
 
-            Assert.Equal(RequestResponseValues.ReuqestAccepted, Status(bob.Post("User/AcceptRequest?username=" + a)));
+            Assert.Equal(RequestResponseValues.RequestAccepted, Status(bob.Post("User/AcceptRequest?username=" + a)));
             var page = ManageContacts(bob);
             Assert.Contains("'/User/DeleteContact', '" + a + "'", page);
             Assert.DoesNotContain("'/User/AcceptRequest'", page);

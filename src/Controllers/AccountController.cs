@@ -177,7 +177,7 @@ namespace Chat360Client.Controllers
                 return RedirectToAction("SignInSignUp", "Account");
 
             var user = userHandler.GetUserByName(CurrentUser);
-            Models.EditProfileModel model = Helper.coverToEditProfile(user);
+            Models.EditProfileModel model = Helper.convertToEditProfile(user);
             model.imageUrl = GetImageUrl(model.imageUrl, model.username);
             return View(model);
         }

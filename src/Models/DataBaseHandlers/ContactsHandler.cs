@@ -69,7 +69,7 @@ namespace Chat360Client.Models.DataBaseHandlers
                 };
                 entities.Contacts.Add(contact);
                 entities.SaveChanges();
-                return RequestResponseValues.ReuqestAccepted;
+                return RequestResponseValues.RequestAccepted;
             }
             return RequestResponseValues.NoRequestWasSent;
         }
