@@ -35,10 +35,10 @@ namespace Chat360Client.Controllers
             if (String.IsNullOrEmpty(CurrentUser))
                 return Json(new { status = HttpStatusCode.Unauthorized });
             User user = userHandler.GetUserByName(CurrentUser);
-            User user1 = userHandler.GetUserByName(username);
-            if (user1 == null)
+            User contact = userHandler.GetUserByName(username);
+            if (contact == null)
                 return Json(new { status = HttpStatusCode.NotFound });
-            int result = contactHandler.DeleteContact(user.Id, user1.Id);
+            int result = contactHandler.DeleteContact(user.Id, contact.Id);
             if (result == ContactResponseValues.ContactDeletedSuccessfully)
                 return Json(new { status = HttpStatusCode.OK });
 
@@ -50,11 +50,11 @@ namespace Chat360Client.Controllers
             if (String.IsNullOrEmpty(CurrentUser))
                 return Json(new { status = HttpStatusCode.Unauthorized });
             User user = userHandler.GetUserByName(CurrentUser);
-            User user1 = userHandler.GetUserByName(username);
-            if (user1 == null)
+            User sender = userHandler.GetUserByName(username);
+            if (sender == null)
                 return Json(new { status = HttpStatusCode.NotFound });
 
-            int status = contactHandler.AcceptRequest(user1.Id, user.Id);
+            int status = contactHandler.AcceptRequest(sender.Id, user.Id);
             return Json(new { status = status });
         }
         [HttpPost]
@@ -63,10 +63,10 @@ namespace Chat360Client.Controllers
             if (String.IsNullOrEmpty(CurrentUser))
                 return Json(new { status = HttpStatusCode.Unauthorized });
             User user = userHandler.GetUserByName(CurrentUser);
-            User user1 = userHandler.GetUserByName(username);
-            if (user1 == null)
+            User sender = userHandler.GetUserByName(username);
+            if (sender == null)
                 return Json(new { status = HttpStatusCode.NotFound });
-            int status = contactHandler.RejectRequest(user1.Id, user.Id);
+            int status = contactHandler.RejectRequest(sender.Id, user.Id);
             return Json(new { status = status });
         }
         [HttpPost]
@@ -79,13 +79,13 @@ namespace Chat360Client.Controllers
             var user = userHandler.GetUserByName(CurrentUser);
             var users = userHandler.SearchUsersByName(key);
             List<SearchResultModel> usersList = new List<SearchResultModel>();
-            foreach (var user1 in users)
+            foreach (var foundUser in users)
             {
-                if (user1.username != CurrentUser)
+                if (foundUser.username != CurrentUser)
                 {
                     var model = new SearchResultModel();
-                    model.status = contactHandler.GetContactStatus(CurrentUser, user1.username);
-                    model.user = Helper.convertToUserModel(user1);
+                    model.status = contactHandler.GetContactStatus(CurrentUser, foundUser.username);
+                    model.user = Helper.convertToUserModel(foundUser);
                     model.user.apikey = null;
                     usersList.Add(model);
                 }
@@ -98,12 +98,12 @@ namespace Chat360Client.Controllers
             if (String.IsNullOrEmpty(CurrentUser))
                 return Json(null);
             User user = userHandler.GetUserByName(CurrentUser);
-            User user1 = userHandler.GetUserByName(username);
-            if (user1 == null)
+            User contact = userHandler.GetUserByName(username);
+            if (contact == null)
                 return Json(new { status = HttpStatusCode.NotFound });
 
 
-            int result = contactHandler.SendRequest(user.Id, user1.Id);
+            int result = contactHandler.SendRequest(user.Id, contact.Id);
             return Json(new { status = result });
         }
     }

@@ -180,21 +180,21 @@ namespace Chat360Client.Models.DataBaseHandlers
 
         public int GetContactStatus(string username, string contactname)
         {
-            var user1 = userHandler.GetUserByName(username);
-            if (user1 == null)
+            var user = userHandler.GetUserByName(username);
+            if (user == null)
             {
                 return ContactStatusValues.UserDoesntExist;
             }
-            var user2 = userHandler.GetUserByName(contactname);
-            if (user2 == null)
+            var contact = userHandler.GetUserByName(contactname);
+            if (contact == null)
             {
                 return ContactStatusValues.UserDoesntExist;
             }
-            if (GetContact(user1.Id, user2.Id) != null)
+            if (GetContact(user.Id, contact.Id) != null)
             {
                 return ContactStatusValues.ContactAlreadyAdded;
             }
-            if (IsRequestStatusPending(user1.Id, user2.Id))
+            if (IsRequestStatusPending(user.Id, contact.Id))
             {
                 return ContactStatusValues.RequestStatusPending;
             }
